@@ -11,6 +11,7 @@ using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using DrateNor.Properties;
 using String = System.String;
+using Application = Autodesk.Revit.ApplicationServices.Application;
 
 namespace DrateNor
 {

@@ -1,0 +1,30 @@
+// Stand-in for the Revit API (Autodesk.Revit.Attributes): the attributes the add-in's commands carry.
+using System;
+
+namespace Autodesk.Revit.Attributes
+{
+    public enum TransactionMode { Manual }
+    public enum RegenerationOption { Manual }
+    public enum JournalingMode { NoCommandData }
+
+    [AttributeUsage(AttributeTargets.Class)]
+    public class TransactionAttribute : Attribute
+    {
+        public TransactionAttribute(TransactionMode mode) { Mode = mode; }
+        public TransactionMode Mode { get; }
+    }
+
+    [AttributeUsage(AttributeTargets.Class)]
+    public class RegenerationAttribute : Attribute
+    {
+        public RegenerationAttribute(RegenerationOption option) { Option = option; }
+        public RegenerationOption Option { get; }
+    }
+
+    [AttributeUsage(AttributeTargets.Class)]
+    public class JournalingAttribute : Attribute
+    {
+        public JournalingAttribute(JournalingMode mode) { Mode = mode; }
+        public JournalingMode Mode { get; }
+    }
+}
