@@ -1,6 +1,5 @@
 // Stand-in for the Revit API (Autodesk.Revit.DB): parameter definitions and the document's binding map,
 // which gives the elements of a binding's categories its parameter.
-using System;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -35,7 +34,7 @@ namespace Autodesk.Revit.DB
     {
         protected ElementBinding(CategorySet categories) { Categories = categories; }
 
-        public CategorySet Categories { get; }
+        internal CategorySet Categories { get; }
 
         internal bool Covers(Element element) =>
             element.isType == this is TypeBinding && Categories.Any(c => c.Id.IntegerValue == element.categoryId);
@@ -64,8 +63,7 @@ namespace Autodesk.Revit.DB
         /// </summary>
         public bool Insert(Definition definition, Binding binding, BuiltInParameterGroup parameterGroup)
         {
-            var external = (ExternalDefinition)definition;
-            return Bind(definition.Name, new SharedParameterElement { GuidValue = external.GUID }, (ElementBinding)binding);
+            return Bind(((ExternalDefinition)definition).Name, new SharedParameterElement(), (ElementBinding)binding);
         }
 
         public DefinitionBindingMapIterator ForwardIterator() => new DefinitionBindingMapIterator(entries);
@@ -112,11 +110,9 @@ namespace Autodesk.Revit.DB
         {
             Row = row;
             Name = row[2];
-            GUID = Guid.Parse(row[1]);
         }
 
         internal string[] Row { get; }
-        public Guid GUID { get; }
     }
 
     public class ExternalDefinitionCreationOptions

@@ -102,7 +102,6 @@ namespace Autodesk.Revit.DB
 
     public class SharedParameterElement : ParameterElement
     {
-        public Guid GuidValue { get; internal set; }
     }
 
     public class View : Element

@@ -1,9 +1,8 @@
-// Stand-in for a Revit project file: a model as tab-separated text lines, read as Revit opens a project
-// and written back so that a reader can see what a command changed. README.md describes the format.
+// Stand-in for a Revit project file: a model as tab-separated text lines, read as Revit opens a project.
+// README.md describes the format.
 using System;
 using System.IO;
 using System.Linq;
-using System.Text;
 using Autodesk.Revit.ApplicationServices;
 
 namespace Autodesk.Revit.DB
@@ -54,7 +53,7 @@ namespace Autodesk.Revit.DB
                     foreach (string id in row[4].Split(','))
                         categories.Insert(doc.Settings.Categories.get_Item((BuiltInCategory)int.Parse(id)) ?? throw new FormatException("no category " + id));
                     ElementBinding binding = row[3] == "type" ? new TypeBinding(categories) : (ElementBinding)new InstanceBinding(categories);
-                    var element = row[2] == "shared" ? new SharedParameterElement { GuidValue = Guid.NewGuid() } : new ParameterElement();
+                    var element = row[2] == "shared" ? new SharedParameterElement() : new ParameterElement();
                     if (!doc.ParameterBindings.Bind(row[1], element, binding))
                         throw new FormatException("parameter " + row[1] + " is bound twice");
                     break;
@@ -82,26 +81,6 @@ namespace Autodesk.Revit.DB
                 default:
                     throw new FormatException("unknown line \"" + row[0] + "\"");
             }
-        }
-
-        public static string Write(Document doc)
-        {
-            var text = new StringBuilder();
-            text.AppendLine(string.Join("\t", "document", doc.IsFamilyDocument ? "family" : "project", doc.centralPath));
-            foreach (Category c in doc.Settings.Categories)
-                text.AppendLine(string.Join("\t", "category", c.Id.IntegerValue, c.Name, c.CategoryType == CategoryType.Model ? "model" : "annotation", c.AllowsBoundParameters ? "yes" : "no"));
-            foreach (var entry in doc.ParameterBindings.entries)
-                text.AppendLine(string.Join("\t", "parameter", entry.Key.Name, doc.GetElement(entry.Key.Id) is SharedParameterElement ? "shared" : "project",
-                    entry.Value is TypeBinding ? "type" : "instance", string.Join(",", entry.Value.Categories.Select(c => c.Id.IntegerValue))));
-            foreach (Element e in doc.elements)
-            {
-                if (e is View)
-                    text.AppendLine((e.categoryId == (int)BuiltInCategory.OST_Views ? "view\t" : "schedule\t") + e.Name);
-                else if (e.categoryId != 0)
-                    text.AppendLine(string.Join("\t", new[] { e.isType ? "type" : "instance", e.categoryId.ToString(), e.Name }
-                        .Concat(e.GetOrderedParameters().Where(p => p.AsString() != null).Select(p => p.Definition.Name + "=" + p.AsString()))));
-            }
-            return text.ToString();
         }
     }
 }
