@@ -122,8 +122,8 @@ namespace DrateNor
                         // Names in the lists may contain non-breaking spaces (U+00A0). They are
                         // turned into normal spaces so they match the names Revit reports.
                         string nbsparm = Regex.Replace(parm, @"\u00A0", " ");
-                        // Each list entry is the new name with a leading "N"; dropping the first
-                        // character gives the old name. For example "NAbc" becomes "Abc". An empty
+                        // Each list entry is the new name with a leading "Q"; dropping the first
+                        // character gives the old name. For example "QAbc" becomes "Abc". An empty
                         // entry makes Remove throw, and the catch below then fails the whole step.
                         string bsparm = Regex.Replace(parm.Remove(0, 1), @"\u00A0", " "); //removing N from ParameterName
                         BindingMap map = revitDoc.ParameterBindings;
@@ -133,7 +133,7 @@ namespace DrateNor
                         {
                             InternalDefinition key = it.Key as InternalDefinition;
                             // Only shared parameters that are already bound in the document count.
-                            // An old name found here is queued so its "N" counterpart gets added.
+                            // An old name found here is queued so its "Q" counterpart gets added.
                             if ((revitDoc.GetElement(key.Id) is SharedParameterElement) && (key.Name == bsparm))
                             {
                                 binkParams.Add(bsparm);
@@ -161,9 +161,9 @@ namespace DrateNor
                     stopwatchProgressUpdate.Start();
                     foreach (string parm in binkParams)
                     {
-                        // The new name is rebuilt by putting the "N" back on the old name, which
+                        // The new name is rebuilt by putting the "Q" back on the old name, which
                         // undoes the Remove(0, 1) above.
-                        string nbsparm = "N" + parm;
+                        string nbsparm = "Q" + parm;
                         string guid = null;
                         CommandApplicationAddSharedParameter.AddSharedParameters(ref guid, app, revitDoc, nbsparm);
 
@@ -181,7 +181,7 @@ namespace DrateNor
                             // cancel takes effect at the next 500 ms tick.
                             if (DrateNorProgressForm.GetAbortFlag())
                             {
-                                pf.SetButtonState("BtCancel", false);
+                                pf.SetButtonState("BtStop", false);
                                 pf.SetButtonText("BtUpdate", "Close");
                                 pf.SetButtonState("BtUpdate", true);
                                 tAddParam.RollBack();
@@ -264,7 +264,7 @@ namespace DrateNor
                             {
                                 if (DrateNorProgressForm.GetAbortFlag())
                                 {
-                                    pf.SetButtonState("BtCancel", false);
+                                    pf.SetButtonState("BtStop", false);
                                     pf.SetButtonText("BtUpdate", "Close");
                                     pf.SetButtonState("BtUpdate", true);
                                     tProjInfo.RollBack();
@@ -370,7 +370,7 @@ namespace DrateNor
                                 {
                                     if (DrateNorProgressForm.GetAbortFlag())
                                     {
-                                        pf.SetButtonState("BtCancel", false);
+                                        pf.SetButtonState("BtStop", false);
                                         pf.SetButtonText("BtUpdate", "Close");
                                         pf.SetButtonState("BtUpdate", true);
                                         tType.RollBack();
@@ -453,7 +453,7 @@ namespace DrateNor
                                 {
                                     if (DrateNorProgressForm.GetAbortFlag())
                                     {
-                                        pf.SetButtonState("BtCancel", false);
+                                        pf.SetButtonState("BtStop", false);
                                         pf.SetButtonText("BtUpdate", "Close");
                                         pf.SetButtonState("BtUpdate", true);
                                         tInstance.RollBack();

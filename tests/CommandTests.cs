@@ -33,25 +33,70 @@ namespace DrateNor.Tests
             Assert.True(check.IsCommandAvailable(Models.Open(Models.Project), new CategorySet()));
         }
 
-        [Fact]
-        public void DrateNorRunsEveryStepAndRenamesViewsAndSchedules()
+        private static void RunDrateNor(string model, Action<Result, Document, DrateNorProgressForm> check)
         {
-            UIApplication uiApp = Models.Open(Models.Project);
+            UIApplication uiApp = Models.Open(model);
             Result result = Run(new CommandApplicationDrateNor(), uiApp, out _);
             var form = System.Windows.Forms.Application.OpenForms.OfType<DrateNorProgressForm>().Single();
             try
             {
-                Assert.Equal(Result.Succeeded, result);
-                Assert.Equal("Steps: Done", form.Steps.Text);
-                Assert.Equal("Close", form.Controls["BtUpdate"].Text);
-                Assert.True(form.Controls["BtUpdate"].Enabled);
-                Assert.NotNull(uiApp.Doc().Named("DraveRio Plan"));
-                Assert.NotNull(uiApp.Doc().Named("DraveRio Doors"));
+                check(result, uiApp.Doc(), form);
             }
             finally
             {
                 form.Dispose();
             }
+        }
+
+        [Fact]
+        public void DrateNorCopiesOldValuesToNewParametersAndRenamesViewsAndSchedules()
+        {
+            RunDrateNor(Models.Project, (result, doc, form) =>
+            {
+                Assert.Equal(Result.Succeeded, result);
+                Assert.Equal("WT-1", doc.Named("Basic Wall").Value("QUAVOVEX Component Type Id"));
+                Assert.Equal("21.1", doc.Named("Basic Wall").Value("QUAVOVEX Classificationcode"));
+                Assert.Equal("DT-1", doc.Named("Single Door").Value("QUAVOVEX Component Type Id"));
+                Assert.Equal("W-1", doc.Named("Wall 1").Value("QUAVOVEX Component Instance Id"));
+                Assert.Equal("D-1", doc.Named("Door 1").Value("QUAVOVEX Component Instance Id"));
+                // Only old shared parameters get a new one; the project parameter "UAVOVEX Tag" does not.
+                Assert.DoesNotContain("QUAVOVEX Tag", doc.Bound());
+                Assert.Equal("P-42", doc.ProjectInformation.Value("QUAVOVEX Project Id"));
+                string over = doc.ProjectInformation.Value("QUAVOVEX Override");
+                Assert.StartsWith("QUAVOVEXOverride=Yes,QUAVOVEXSyncSch=No,", over);
+                Assert.Contains(",QUAVOVEXSyncModelDate=dirty,", over);
+                Assert.NotNull(doc.Named("DraveRio Plan"));
+                Assert.NotNull(doc.Named("DraveRio Doors"));
+                Assert.Equal("Steps: Done", form.Steps.Text);
+                Assert.Equal("Close", form.Controls["BtUpdate"].Text);
+                Assert.True(form.Controls["BtUpdate"].Enabled);
+            });
+        }
+
+        [Fact]
+        public void DrateNorStopsBeforeTheViewsWhenAScheduleNameIsTaken()
+        {
+            string log = Path.Combine(Path.GetDirectoryName(Utilities.AppPath), "Resources", Environment.UserName + ".log");
+            File.Delete(log);
+            RunDrateNor(Models.Project + "view|DraveRio Doors\n", (result, doc, form) =>
+            {
+                Assert.Equal(Result.Cancelled, result);
+                Assert.NotNull(doc.Named("ElreZa Doors"));
+                Assert.NotNull(doc.Named("ElreZa Plan"));
+                Assert.Equal("Stopped - Please close and retry", form.Steps.Text);
+                Assert.Contains("Schedule DraveRio Doors/ElreZa Doors did not update", File.ReadAllText(log));
+            });
+        }
+
+        [Fact]
+        public void DrateNorReportsNoneFoundWithoutElreZaViewsOrSchedules()
+        {
+            RunDrateNor(Models.Project.Replace("|ElreZa ", "|Other "), (result, doc, form) =>
+            {
+                Assert.Equal(Result.Succeeded, result);
+                Assert.Equal("Rename Schedules: None found", form.RenameSchedulesLB.Text);
+                Assert.Equal("Rename views: None found", form.RenameVeiwsLB.Text);
+            });
         }
 
         [Fact]
