@@ -1,4 +1,5 @@
-// Stand-in for a Revit project file: a model as tab-separated text lines, read as Revit opens a project.
+// Stand-in for a Revit project file: a model as tab-separated text lines, read as Revit opens a project
+// and written back as Revit saves it.
 // README.md describes the format.
 using System;
 using System.IO;
@@ -29,6 +30,25 @@ namespace Autodesk.Revit.DB
                 }
             }
             return doc;
+        }
+
+        /// <summary>Writes the model in the format that Read takes.</summary>
+        public static void Write(Document doc, TextWriter writer)
+        {
+            writer.WriteLine(string.Join("\t", "document", doc.IsFamilyDocument ? "family" : "project", doc.centralPath).TrimEnd('\t'));
+            foreach (Category c in doc.Settings.Categories)
+                writer.WriteLine(string.Join("\t", "category", c.Id.IntegerValue, c.Name, c.CategoryType == CategoryType.Model ? "model" : "annotation", c.AllowsBoundParameters ? "yes" : "no"));
+            foreach (var entry in doc.ParameterBindings.entries)
+                writer.WriteLine(string.Join("\t", "parameter", entry.Key.Name, doc.GetElement(entry.Key.Id) is SharedParameterElement ? "shared" : "project",
+                    entry.Value is TypeBinding ? "type" : "instance", string.Join(",", entry.Value.Categories.Select(c => c.Id.IntegerValue))));
+            foreach (Element e in doc.elements.Where(e => !(e is ParameterElement)))
+            {
+                if (e is View)
+                    writer.WriteLine((e.categoryId == (int)BuiltInCategory.OST_Views ? "view" : "schedule") + "\t" + e.Name);
+                else
+                    writer.WriteLine(string.Join("\t", new[] { e.isType ? "type" : "instance", e.categoryId.ToString(), e.Name }
+                        .Concat(e.GetOrderedParameters().Where(p => p.AsString() != null).Select(p => p.Definition.Name + "=" + p.AsString()))));
+            }
         }
 
         private static void Read(Document doc, string[] row)
