@@ -16,6 +16,14 @@ namespace DrateNor.Tests
             return command.Execute(new ExternalCommandData(uiApp), ref message, new ElementSet());
         }
 
+        /// <summary>Deletes the add-in's log (Utilities.SaveToLog) and gives its path.</summary>
+        private static string EmptyLog()
+        {
+            string log = Path.Combine(Path.GetDirectoryName(Utilities.AppPath), "Resources", Environment.UserName + ".log");
+            File.Delete(log);
+            return log;
+        }
+
         [Fact]
         public void RibbonIconsAreEmbeddedWhereGetEmbeddedImageLooks()
         {
@@ -76,8 +84,7 @@ namespace DrateNor.Tests
         [Fact]
         public void DrateNorStopsBeforeTheViewsWhenAScheduleNameIsTaken()
         {
-            string log = Path.Combine(Path.GetDirectoryName(Utilities.AppPath), "Resources", Environment.UserName + ".log");
-            File.Delete(log);
+            string log = EmptyLog();
             RunDrateNor(Models.Project + "view|DraveRio Doors\n", (result, doc, form) =>
             {
                 Assert.Equal(Result.Cancelled, result);
@@ -103,8 +110,7 @@ namespace DrateNor.Tests
         public void CleanDeletesTheOldSharedParametersAndKeepsProjectParameters()
         {
             UIApplication uiApp = Models.Open(Models.Project);
-            string log = Path.Combine(Path.GetDirectoryName(Utilities.AppPath), "Resources", Environment.UserName + ".log");
-            File.Delete(log);
+            string log = EmptyLog();
 
             Assert.Equal(Result.Succeeded, Run(new CommandApplicationDrateNorClean(), uiApp, out _));
 
