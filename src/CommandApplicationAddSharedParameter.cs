@@ -10,8 +10,8 @@ namespace DrateNor
 {
 	/// <summary>
 	/// Manual transaction mode: the binding inserts and SetAllowVaryBetweenGroups below change the
-	/// model, so the caller must already hold an open transaction. This command does not start one
-	/// itself.
+	/// model, so AddSharedParameters needs the caller's open transaction. The ribbon command starts
+	/// one around it.
 	/// </summary>
 	[Transaction(TransactionMode.Manual)]
 	public class CommandApplicationAddSharedParameter : IExternalCommand
@@ -64,7 +64,13 @@ namespace DrateNor
 			UIDocument uidoc = commandData.Application.ActiveUIDocument;
 			ApplicationServices.Application app = commandData.Application.Application;
 			Document doc = uidoc.Document;
-			return AddSharedParameters(ref message, app, doc, "min");
+			using (Transaction transaction = new Transaction(doc, "Add shared parameters"))
+			{
+				transaction.Start();
+				Result result = AddSharedParameters(ref message, app, doc, "min");
+				transaction.Commit();
+				return result;
+			}
 		}
 
 		/// <summary>
@@ -86,6 +92,10 @@ namespace DrateNor
 			// Revit must point at the bundled file before OpenSharedParameterFile is called,
 			// because that call reads whatever SharedParametersFilename names.
 			app.SharedParametersFilename = shared_param_path;
+			// Every return and exception from here on passes the finally at the end, which puts the
+			// user's path back.
+			try
+			{
 			Assembly assembly = System.Reflection.Assembly.GetExecutingAssembly();
 			string codeBase = System.Reflection.Assembly.GetExecutingAssembly().CodeBase;
 			UriBuilder uri = new UriBuilder(codeBase);
@@ -544,8 +554,8 @@ namespace DrateNor
 					doc.ParameterBindings.Insert(volumeInstanceDefinition, newInstanceBinding, BuiltInParameterGroup.PG_IDENTITY_DATA);
 				}
 				// The user's original shared-parameter file path is restored once the bindings are
-				// inserted. If an Insert throws, control jumps to the outer catch and this line is
-				// skipped, leaving Revit pointed at the bundled file.
+				// inserted. If an Insert throws, control jumps to the outer catch and the finally
+				// below restores it.
 				app.SharedParametersFilename = shared_params_file_name;
 				// Second pass over every bound definition in the document, not only those bound in
 				// this run. Any existing parameter whose name contains "QUAVOVEX Instance" is
@@ -588,6 +598,11 @@ namespace DrateNor
 				return Result.Failed;
 			}
 			return Result.Succeeded;
+			}
+			finally
+			{
+				app.SharedParametersFilename = shared_params_file_name;
+			}
 		}
 
 		/// <summary>

@@ -149,7 +149,7 @@ namespace DrateNor
                     foreach (string parm in checkParams)
                     {
                         string bsparm = Regex.Replace(parm.Remove(0, 1), @"\u00A0", " "); //removing N from ParameterName
-                        if (!binkParams.Contains(bsparm))
+                        if (binkParams.Contains(bsparm))
                         {
                             binkParams.Remove(bsparm);
                         }
@@ -185,7 +185,8 @@ namespace DrateNor
                                 pf.SetButtonText("BtUpdate", "Close");
                                 pf.SetButtonState("BtUpdate", true);
                                 tAddParam.RollBack();
-                                break;
+                                SetbuttonsForCancel(pf);
+                                return Result.Cancelled;
                             }
 
                             pf.SetLabelText(pf.progressBar, "BindParameters", "Bind new parameters: " + arraycountcurrent + " of " + arrocounttotal + " parameters processed...");
@@ -232,7 +233,7 @@ namespace DrateNor
 
             // This count is every parameter on project information, not the length of the project
             // list. It is used only as the denominator in the progress label.
-            int totalprojparms = projectInfo.GetOrderedParameters().Count;
+            int totalprojparms = projectInfo?.GetOrderedParameters().Count ?? 0;
             int progresscounter = 0;
 
             //progress report trackers
@@ -268,7 +269,8 @@ namespace DrateNor
                                     pf.SetButtonText("BtUpdate", "Close");
                                     pf.SetButtonState("BtUpdate", true);
                                     tProjInfo.RollBack();
-                                    break;
+                                    SetbuttonsForCancel(pf);
+                                    return Result.Cancelled;
                                 }
 
                                 pf.SetLabelText(pf.progressBar, "ConvertInfo", "Convert Project Info: " + progresscounter + " of " + totalprojparms + " parameters processed...");
@@ -280,9 +282,9 @@ namespace DrateNor
                         catch (Exception ex)
                         {
                             DrateNorProgressForm.AbortFlag = true;
-                            Utilities.SaveToLog(string.Format("Bind new parameters did not work - Error: {0}", ex.Message));
+                            Utilities.SaveToLog(string.Format("Convert project info did not work - Error: {0}", ex.Message));
 
-                            pf.ChangeImage("BindParameters", ImageError);
+                            pf.ChangeImage("ConvertInfo", ImageError);
                             return Result.Failed;
                         }
                     }
@@ -296,6 +298,8 @@ namespace DrateNor
                     Utilities.m_revit_nbssyncmodeldate = "dirty";
                     Utilities.AddOverride(revitDoc);
                     tProjInfo.Commit();
+                    pf.ChangeImage("ConvertInfo", ImageDone);
+                    pf.SetLabelText(pf.progressBar, "ConvertInfo", "Convert project parameters: Done");
                 }
                 catch (Exception ex)
                 {
@@ -310,8 +314,6 @@ namespace DrateNor
             }
             stopwatchProject.Stop();
             Utilities.SaveToLog(string.Format("Project seetings time: {0}", stopwatchProject.Elapsed.ToString(@"mm\:ss\.ff")));
-            pf.ChangeImage("ConvertInfo", ImageDone);
-            pf.SetLabelText(pf.progressBar, "ConvertInfo", "Convert project parameters: Done");
             pf.Increment();
             pf.SetLabelText(pf.progressBar, "Steps", "Steps: " + stepcurent + " of " + stepstotal + " steps  processed...");
 
@@ -374,7 +376,8 @@ namespace DrateNor
                                         pf.SetButtonText("BtUpdate", "Close");
                                         pf.SetButtonState("BtUpdate", true);
                                         tType.RollBack();
-                                        break;
+                                        SetbuttonsForCancel(pf);
+                                        return Result.Cancelled;
                                     }
                                     pf.SetLabelText(pf.progressBar, "ConvertTypes", "Convert Types: " + updated + " of " + total2update + " elements processed...");
                                     //update progress view interval
@@ -457,7 +460,8 @@ namespace DrateNor
                                         pf.SetButtonText("BtUpdate", "Close");
                                         pf.SetButtonState("BtUpdate", true);
                                         tInstance.RollBack();
-                                        break;
+                                        SetbuttonsForCancel(pf);
+                                        return Result.Cancelled;
                                     }
 
                                     pf.SetLabelText(pf.progressBar, "ConvertInstances", "Convert Instances: " + updated + " of " + total2update + " elements processed...");

@@ -57,7 +57,7 @@ namespace DrateNor
             map.ForwardIterator();
 
           // Deleting a definition changes the binding map, so each name walks a fresh iterator
-          // rather than one shared across names.
+          // rather than one shared across names, and a delete starts the walk anew.
           iterator.Reset();
           while (iterator.MoveNext())
           {
@@ -72,6 +72,7 @@ namespace DrateNor
               try
               {
                 doc.Delete(definition.Id);
+                iterator = map.ForwardIterator();
               }
               catch(Exception)
               {

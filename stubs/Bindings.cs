@@ -1,5 +1,6 @@
 // Stand-in for the Revit API (Autodesk.Revit.DB): parameter definitions and the document's binding map,
 // which gives the elements of a binding's categories its parameter.
+using System;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -22,6 +23,7 @@ namespace Autodesk.Revit.DB
 
         public void SetAllowVaryBetweenGroups(Document document, bool allowVaryBetweenGroups)
         {
+            document.CheckModifiable();
             VariesAcrossGroups = allowVaryBetweenGroups;
         }
     }
@@ -59,31 +61,33 @@ namespace Autodesk.Revit.DB
 
         /// <summary>
         /// Binds a definition of a shared-parameter file: the document gets its SharedParameterElement.
-        /// False when a definition of that name is already bound.
+        /// False when a shared parameter of that GUID is already bound; one of another GUID may have its name.
         /// </summary>
         public bool Insert(Definition definition, Binding binding, BuiltInParameterGroup parameterGroup)
         {
-            return Bind(((ExternalDefinition)definition).Name, new SharedParameterElement(), (ElementBinding)binding);
+            document.CheckModifiable();
+            var guid = new Guid(((ExternalDefinition)definition).Row[1]);
+            if (entries.Any(e => (document.GetElement(e.Key.Id) as SharedParameterElement)?.guid == guid))
+                return false;
+            Bind(definition.Name, new SharedParameterElement { guid = guid }, (ElementBinding)binding);
+            return true;
         }
 
         public DefinitionBindingMapIterator ForwardIterator() => new DefinitionBindingMapIterator(entries);
 
-        internal bool Bind(string name, ParameterElement element, ElementBinding binding)
+        internal void Bind(string name, ParameterElement element, ElementBinding binding)
         {
-            if (entries.Any(e => e.Key.Name == name))
-                return false;
             element.Name = name;
             document.Add(element);
             entries.Add(new KeyValuePair<InternalDefinition, ElementBinding>(new InternalDefinition { Name = name, Id = element.Id }, binding));
-            return true;
         }
     }
 
-    /// <summary>Walks the bindings as they stood at Reset, so deleting during a walk is safe.</summary>
+    /// <summary>Walks the bindings; once the map gains or loses one, the walk can't go on.</summary>
     public class DefinitionBindingMapIterator
     {
         private readonly List<KeyValuePair<InternalDefinition, ElementBinding>> source;
-        private List<KeyValuePair<InternalDefinition, ElementBinding>> items;
+        private int count;
         private int index;
 
         internal DefinitionBindingMapIterator(List<KeyValuePair<InternalDefinition, ElementBinding>> source)
@@ -94,13 +98,18 @@ namespace Autodesk.Revit.DB
 
         public void Reset()
         {
-            items = source.ToList();
+            count = source.Count;
             index = -1;
         }
 
-        public bool MoveNext() => ++index < items.Count;
+        public bool MoveNext()
+        {
+            if (source.Count != count)
+                throw new InvalidOperationException("The binding map changed during the walk.");
+            return ++index < count;
+        }
 
-        public Definition Key => items[index].Key;
+        public Definition Key => source[index].Key;
     }
 
     /// <summary>A definition of a shared-parameter file; Row holds its PARAM line's columns.</summary>

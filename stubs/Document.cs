@@ -1,5 +1,6 @@
 // Stand-in for the Revit API (Autodesk.Revit.DB): a plain in-memory Revit document with its categories,
-// elements, parameters, views, filters and transactions. Changes apply at once; RollBack does not undo them.
+// elements, parameters, views, filters and transactions. A change needs an open transaction and applies at
+// once; RollBack does not undo it.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -84,7 +85,7 @@ namespace Autodesk.Revit.DB
         public IList<Parameter> GetOrderedParameters()
         {
             var bound = doc.ParameterBindings.entries.Where(e => e.Value.Covers(this)).Select(e => e.Key);
-            return bound.Select(d => values.TryGetValue(d, out var p) ? p : values[d] = new Parameter(d)).ToList();
+            return bound.Select(d => values.TryGetValue(d, out var p) ? p : values[d] = new Parameter(d, doc)).ToList();
         }
 
         public IList<Parameter> GetParameters(string name) => GetOrderedParameters().Where(p => p.Definition.Name == name).ToList();
@@ -102,6 +103,7 @@ namespace Autodesk.Revit.DB
 
     public class SharedParameterElement : ParameterElement
     {
+        internal Guid guid = Guid.NewGuid();
     }
 
     public class View : Element
@@ -112,6 +114,7 @@ namespace Autodesk.Revit.DB
             get => base.Name;
             set
             {
+                doc?.CheckModifiable();
                 if (doc != null && doc.elements.OfType<View>().Any(v => v != this && v.Name == value))
                     throw new ArgumentException("The name \"" + value + "\" is already in use by another view.");
                 base.Name = value;
@@ -121,9 +124,14 @@ namespace Autodesk.Revit.DB
 
     public class Parameter
     {
+        private readonly Document document;
         private string value;
 
-        internal Parameter(Definition definition) { Definition = definition; }
+        internal Parameter(Definition definition, Document document)
+        {
+            Definition = definition;
+            this.document = document;
+        }
 
         public Definition Definition { get; }
 
@@ -134,6 +142,7 @@ namespace Autodesk.Revit.DB
 
         public bool Set(string value)
         {
+            document.CheckModifiable();
             this.value = value;
             return true;
         }
@@ -155,6 +164,7 @@ namespace Autodesk.Revit.DB
     {
         internal readonly List<Element> elements = new List<Element>();
         internal string centralPath = string.Empty;
+        internal Transaction openTransaction;
         private int nextId = 1;
 
         internal Document(Application application, string pathName)
@@ -179,11 +189,19 @@ namespace Autodesk.Revit.DB
         /// <summary>Deleting a parameter element also removes its binding, and so its parameter from the elements.</summary>
         public ICollection<ElementId> Delete(ElementId id)
         {
+            CheckModifiable();
             Element element = GetElement(id) ?? throw new ArgumentException("The element is not in the document.");
             elements.Remove(element);
             element.IsValidObject = false;
             ParameterBindings.entries.RemoveAll(e => e.Key.Id.IntegerValue == id.IntegerValue);
             return new List<ElementId> { id };
+        }
+
+        /// <summary>Any change of the document throws unless one of its transactions is open.</summary>
+        internal void CheckModifiable()
+        {
+            if (openTransaction == null)
+                throw new InvalidOperationException("The document can't be changed outside a transaction.");
         }
 
         internal T Add<T>(T element) where T : Element
@@ -243,32 +261,36 @@ namespace Autodesk.Revit.DB
 
     public class Transaction : IDisposable
     {
-        private bool started;
+        private readonly Document document;
 
         public Transaction(Document document, string name)
         {
+            this.document = document;
         }
 
         public void Start()
         {
-            if (started)
-                throw new InvalidOperationException("The transaction has already been started.");
-            started = true;
+            if (document.openTransaction != null)
+                throw new InvalidOperationException("A transaction is already open in the document.");
+            document.openTransaction = this;
         }
 
         public void Commit() => End();
 
         public void RollBack() => End();
 
+        /// <summary>An open transaction ends here, as a rollback.</summary>
         public void Dispose()
         {
+            if (document.openTransaction == this)
+                document.openTransaction = null;
         }
 
         private void End()
         {
-            if (!started)
+            if (document.openTransaction != this)
                 throw new InvalidOperationException("The transaction has not been started.");
-            started = false;
+            document.openTransaction = null;
         }
     }
 }

@@ -13,6 +13,8 @@ namespace Autodesk.Revit.DB
         public static Document Read(Application application, string path)
         {
             var doc = new Document(application, path);
+            var opening = new Transaction(doc, "Open");
+            opening.Start();
             int number = 0;
             foreach (string line in File.ReadAllLines(path))
             {
@@ -29,6 +31,7 @@ namespace Autodesk.Revit.DB
                     throw new FormatException(path + ": line " + number + ": " + ex.Message, ex);
                 }
             }
+            opening.Commit();
             return doc;
         }
 
@@ -74,8 +77,9 @@ namespace Autodesk.Revit.DB
                         categories.Insert(doc.Settings.Categories.get_Item((BuiltInCategory)int.Parse(id)) ?? throw new FormatException("no category " + id));
                     ElementBinding binding = row[3] == "type" ? new TypeBinding(categories) : (ElementBinding)new InstanceBinding(categories);
                     var element = row[2] == "shared" ? new SharedParameterElement() : new ParameterElement();
-                    if (!doc.ParameterBindings.Bind(row[1], element, binding))
+                    if (doc.ParameterBindings.entries.Any(e => e.Key.Name == row[1]))
                         throw new FormatException("parameter " + row[1] + " is bound twice");
+                    doc.ParameterBindings.Bind(row[1], element, binding);
                     break;
                 case "type":
                 case "instance":

@@ -107,6 +107,17 @@ namespace DrateNor.Tests
         }
 
         [Fact]
+        public void DrateNorBindsNoSecondNewParameterWhereOneIsBoundAlready()
+        {
+            RunDrateNor(Models.Project + "parameter|QUAVOVEX Component Type Id|shared|type|-2000011,-2000023\n", (result, doc, form) =>
+            {
+                Assert.Equal(Result.Succeeded, result);
+                Assert.Single(doc.Bound(), "QUAVOVEX Component Type Id");
+                Assert.Equal("WT-1", doc.Named("Basic Wall").Value("QUAVOVEX Component Type Id"));
+            });
+        }
+
+        [Fact]
         public void CleanDeletesTheOldSharedParametersAndKeepsProjectParameters()
         {
             UIApplication uiApp = Models.Open(Models.Project);
@@ -151,6 +162,24 @@ namespace DrateNor.Tests
             Assert.Contains("\tQUAVOVEX Instance Custom Volume\tVOLUME\t", file);
         }
 
+        [Fact]
+        public void AddSharedParameterGivesTheUsersFileBackWhenItFails()
+        {
+            UIApplication uiApp = Models.Open(Models.Project);
+            uiApp.Application.SharedParametersFilename = "user.txt";
+            string resources = Path.Combine(Path.GetDirectoryName(Utilities.AppPath), "Resources");
+            Directory.Delete(resources, true);
+            try
+            {
+                Assert.ThrowsAny<IOException>(() => Run(new CommandApplicationAddSharedParameter(), uiApp, out _));
+            }
+            finally
+            {
+                Directory.CreateDirectory(resources);
+            }
+            Assert.Equal("user.txt", uiApp.Application.SharedParametersFilename);
+        }
+
         [Theory]
         [InlineData("MANUAL", "QUAVOVEX Manual Doc Link,QUAVOVEX Manual Tag,QUAVOVEX Instance Manual Tag,QUAVOVEX Instance Manual Doc Link")]
         [InlineData("custom", "QUAVOVEX Instance Custom Length,QUAVOVEX Instance Custom Area,QUAVOVEX Instance Custom Volume")]
@@ -160,8 +189,15 @@ namespace DrateNor.Tests
         {
             UIApplication uiApp = Models.Open(Models.Project);
             string message = null;
+            Result result;
 
-            Result result = CommandApplicationAddSharedParameter.AddSharedParameters(ref message, uiApp.Application, uiApp.Doc(), option);
+            // As the class says, the caller holds the transaction.
+            using (var transaction = new Transaction(uiApp.Doc(), "Add"))
+            {
+                transaction.Start();
+                result = CommandApplicationAddSharedParameter.AddSharedParameters(ref message, uiApp.Application, uiApp.Doc(), option);
+                transaction.Commit();
+            }
 
             Assert.Equal(Result.Succeeded, result);
             Assert.Equal(expected, string.Join(",", uiApp.Doc().Bound().Where(n => n.StartsWith("Q"))));

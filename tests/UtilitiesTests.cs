@@ -47,7 +47,12 @@ namespace DrateNor.Tests
             Utilities.m_revit_nbsrenamefinalname = "FN";
             Utilities.m_revit_nbsifc = string.Empty;
 
-            Utilities.AddOverride(doc);
+            using (var transaction = new Transaction(doc, "Override"))
+            {
+                transaction.Start();
+                Utilities.AddOverride(doc);
+                transaction.Commit();
+            }
 
             Assert.Equal("QUAVOVEXOverride=O,QUAVOVEXSyncSch=S,QUAVOVEXSyncRooms=R,QUAVOVEXSyncAreas=A,QUAVOVEXSyncDesignOptions=DO," +
                 "QUAVOVEX3DView=3D,QUAVOVEXSyncSchDate=SD,QUAVOVEXSyncModelDate=MD,QUAVOVEXRename=RN,QUAVOVEXRenameFinalName=FN,NBSIFC=",
