@@ -10,7 +10,6 @@ using Autodesk.Revit.Attributes;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using DrateNor.Properties;
-using String = System.String;
 using Application = Autodesk.Revit.ApplicationServices.Application;
 
 namespace DrateNor
@@ -56,8 +55,7 @@ namespace DrateNor
             Application app = commandData.Application.Application;
             ProjectInfo projectInfo = revitDoc.ProjectInformation;
             DrateNorProgressForm pf = new DrateNorProgressForm(uiApp);
-            ProgressBar pb = pf.progressBar;
-            Control.ControlCollection pfctrls = SetFormIconsAndSteps(pf);
+            SetFormIconsAndSteps(pf);
             pf.Show();
 
             // The abort flag is static on the form, so it is checked before any work and after
@@ -113,7 +111,7 @@ namespace DrateNor
                 allParams.AddRange(Utilities.GetQUAVOVEXParametersInstanceManual());
                 allParams.AddRange(Utilities.GetQUAVOVEXParametersProject());
 
-                List<string> binkParams = new List<string>();
+                List<string> bindParams = new List<string>();
                 List<string> checkParams = new List<string>();
                 try
                 {
@@ -125,7 +123,7 @@ namespace DrateNor
                         // Each list entry is the new name with a leading "Q"; dropping the first
                         // character gives the old name. For example "QAbc" becomes "Abc". An empty
                         // entry makes Remove throw, and the catch below then fails the whole step.
-                        string bsparm = Regex.Replace(parm.Remove(0, 1), @"\u00A0", " "); //removing N from ParameterName
+                        string bsparm = Regex.Replace(parm.Remove(0, 1), @"\u00A0", " ");
                         BindingMap map = revitDoc.ParameterBindings;
                         DefinitionBindingMapIterator it = map.ForwardIterator();
                         it.Reset();
@@ -136,7 +134,7 @@ namespace DrateNor
                             // An old name found here is queued so its "Q" counterpart gets added.
                             if ((revitDoc.GetElement(key.Id) is SharedParameterElement) && (key.Name == bsparm))
                             {
-                                binkParams.Add(bsparm);
+                                bindParams.Add(bsparm);
                             }
 
                             if ((revitDoc.GetElement(key.Id) is SharedParameterElement) && (key.Name == nbsparm))
@@ -148,18 +146,18 @@ namespace DrateNor
 
                     foreach (string parm in checkParams)
                     {
-                        string bsparm = Regex.Replace(parm.Remove(0, 1), @"\u00A0", " "); //removing N from ParameterName
-                        if (binkParams.Contains(bsparm))
+                        string bsparm = Regex.Replace(parm.Remove(0, 1), @"\u00A0", " ");
+                        if (bindParams.Contains(bsparm))
                         {
-                            binkParams.Remove(bsparm);
+                            bindParams.Remove(bsparm);
                         }
                     }
 
-                    int arrocounttotal = binkParams.Count;
+                    int arraycounttotal = bindParams.Count;
                     int arraycountcurrent = 0;
                     Stopwatch stopwatchProgressUpdate = new Stopwatch();
                     stopwatchProgressUpdate.Start();
-                    foreach (string parm in binkParams)
+                    foreach (string parm in bindParams)
                     {
                         // The new name is rebuilt by putting the "Q" back on the old name, which
                         // undoes the Remove(0, 1) above.
@@ -175,7 +173,7 @@ namespace DrateNor
                         // parameter.
                         stopwatchProgressUpdate.Stop();
                         double timerProgressupdate = stopwatchProgressUpdate.ElapsedMilliseconds;
-                        if (arraycountcurrent <= arrocounttotal && timerProgressupdate >= 500)
+                        if (arraycountcurrent <= arraycounttotal && timerProgressupdate >= 500)
                         {
                             // The cancel flag is only read when the label is refreshed, so a
                             // cancel takes effect at the next 500 ms tick.
@@ -189,7 +187,7 @@ namespace DrateNor
                                 return Result.Cancelled;
                             }
 
-                            pf.SetLabelText(pf.progressBar, "BindParameters", "Bind new parameters: " + arraycountcurrent + " of " + arrocounttotal + " parameters processed...");
+                            pf.SetLabelText(pf.progressBar, "BindParameters", "Bind new parameters: " + arraycountcurrent + " of " + arraycounttotal + " parameters processed...");
                             //update progress view interval
                             stopwatchProgressUpdate.Reset();
                         }
@@ -249,11 +247,10 @@ namespace DrateNor
                     foreach (string parm in Utilities.GetQUAVOVEXParametersProject())
                     {
                         string nbsparm = Regex.Replace(parm, @"\u00A0", " ");
-                        string bsparm = Regex.Replace(parm.Remove(0, 1), @"\u00A0", " "); //removing N from ParameterName
-                        string val = string.Empty;
+                        string bsparm = Regex.Replace(parm.Remove(0, 1), @"\u00A0", " ");
                         try
                         {
-                            val = ParmExistsCreateGetValue(projectInfo, bsparm, nbsparm);
+                            ParmExistsCreateGetValue(projectInfo, bsparm, nbsparm);
 
                             //Report progress
                             progresscounter++;
@@ -334,7 +331,6 @@ namespace DrateNor
                 tType.Start();
 
                 int alltypecount = allowedTypes.Count;
-                var starttimeelm = DateTime.Now;
                 Utilities.SaveToLog(string.Format("{0} Type parameters found", alltypecount));
                 // Types and instances are refreshed only every 5000 ms. These loops run once per
                 // element per parameter, so refreshing more often would slow them down.
@@ -342,8 +338,7 @@ namespace DrateNor
                 {
                     List<string> allParams = Utilities.GetQUAVOVEXParametersType();
                     allParams.AddRange(Utilities.GetQUAVOVEXParametersManual());
-                    int perelmiters = 0;
-                    int total2update =(allowedTypes.Count);
+                    int total2update = allowedTypes.Count;
                     int updated = 0;
 
                     //progress report trackers
@@ -360,11 +355,10 @@ namespace DrateNor
                         foreach (string parm in allParams)
                         {
                             string nbsparm = Regex.Replace(parm, @"\u00A0", " ");
-                            string bsparm = Regex.Replace(parm.Remove(0, 1), @"\u00A0", " "); //removing N from ParameterName
-                            string val = string.Empty;
+                            string bsparm = Regex.Replace(parm.Remove(0, 1), @"\u00A0", " ");
                             try
                             {
-                                val = ParmExistsCreateGetValue(el, bsparm, nbsparm);
+                                ParmExistsCreateGetValue(el, bsparm, nbsparm);
                                 //Report progress
                                 stopwatchProgressUpdate2.Stop();
                                 double timerProgressupdate = stopwatchProgressUpdate2.ElapsedMilliseconds;
@@ -392,7 +386,6 @@ namespace DrateNor
                                 pf.ChangeImage("ConvertTypes", ImageError);
                             }
                         }
-                        perelmiters++;
                     }
                 }
                 tType.Commit();
@@ -426,9 +419,8 @@ namespace DrateNor
                 {
                     List<string> allParams = Utilities.GetQUAVOVEXParametersInstance();
                     allParams.AddRange(Utilities.GetQUAVOVEXParametersInstanceManual());
-                    int perelmiters = 0;
 
-                    int total2update = (allowedInstances.Count);
+                    int total2update = allowedInstances.Count;
                     int updated = 0;
 
                     //progress report trackers
@@ -443,11 +435,10 @@ namespace DrateNor
                         foreach (string parm in allParams)
                         {
                             string nbsparm = Regex.Replace(parm, @"\u00A0", " ");
-                            string bsparm = Regex.Replace(parm.Remove(0, 1), @"\u00A0", " "); //removing N from ParameterName
-                            string val = string.Empty;
+                            string bsparm = Regex.Replace(parm.Remove(0, 1), @"\u00A0", " ");
                             try
                             {
-                                val = ParmExistsCreateGetValue(el, bsparm, nbsparm);
+                                ParmExistsCreateGetValue(el, bsparm, nbsparm);
 
                                 //Report progress
                                 stopwatchProgressUpdate2.Stop();
@@ -477,7 +468,6 @@ namespace DrateNor
                                 pf.ChangeImage("ConvertInstances", ImageError);
                             }
                         }
-                        perelmiters++;
                     }
                 }
                 tInstance.Commit();
@@ -528,19 +518,19 @@ namespace DrateNor
                         string elName = schedule.Name;
                         // Only the prefix is replaced and the rest of the name is kept. For
                         // example "ElreZa Doors" becomes "DraveRio Doors".
-                        string trNAme = "DraveRio" + elName.Remove(0, "ElreZa".Length);
+                        string newName = "DraveRio" + elName.Remove(0, "ElreZa".Length);
                         try
                         {
                             // Setting Name throws if another view already has the target name. The
                             // failure is logged, that schedule keeps its old name, and the loop
                             // continues.
-                            schedule.Name = trNAme;
+                            schedule.Name = newName;
                             pf.SetLabelText(pf.progressBar, "RenameSchedules", "Rename Schedules: " + scheduleUpdated + " of " + allSchedules?.Count + " schedules processed...");
                         }
                         catch
                         {
                             DrateNorProgressForm.AbortFlag = true;
-                            Utilities.SaveToLog(string.Format("Schedule {0}/{1} did not update", trNAme, elName));
+                            Utilities.SaveToLog(string.Format("Schedule {0}/{1} did not update", newName, elName));
                             pf.ChangeImage("RenameSchedules", ImageError);
                         }
                     }
@@ -573,34 +563,34 @@ namespace DrateNor
 
                 // OST_Views is a separate category from OST_Schedules, so each collector only
                 // picks up its own kind.
-                List<Element> AllViews = new FilteredElementCollector(revitDoc).OfCategory(BuiltInCategory.OST_Views).ToElements().Where(x => x.Name.StartsWith("ElreZa")).ToList();
-                int viewCount = AllViews.Count;
+                List<Element> allViews = new FilteredElementCollector(revitDoc).OfCategory(BuiltInCategory.OST_Views).ToElements().Where(x => x.Name.StartsWith("ElreZa")).ToList();
+                int viewCount = allViews.Count;
                 Utilities.SaveToLog(string.Format("{0} ElreZa Views found", viewCount));
-                if (AllViews?.Count == 0)
+                if (allViews?.Count == 0)
                 {
                     pf.ChangeImage("RenameVeiws",ImageNA);
                     pf.SetLabelText( pf.progressBar, "RenameVeiws","Rename views: None found");
                 }
-                if (AllViews?.Count > 0)
+                if (allViews?.Count > 0)
                 {
                     int viewUpdated = 0;
-                    foreach (Element el in AllViews)
+                    foreach (Element el in allViews)
                     {
                         viewUpdated++;
-                        Autodesk.Revit.DB.View schedule = el as Autodesk.Revit.DB.View;
-                        string elName = schedule.Name;
-                        string trNAme = "DraveRio" + elName.Remove(0, "ElreZa".Length);
+                        Autodesk.Revit.DB.View view = el as Autodesk.Revit.DB.View;
+                        string elName = view.Name;
+                        string newName = "DraveRio" + elName.Remove(0, "ElreZa".Length);
                         try
                         {
                             // Renaming follows the same rules as the schedule step: prefix swap
                             // only, and a name clash is logged while the loop moves on.
-                            schedule.Name = trNAme;
-                            pf.SetLabelText(pf.progressBar, "RenameVeiws", "Rename views: " + viewUpdated + " of " + AllViews?.Count + " views processed...");
+                            view.Name = newName;
+                            pf.SetLabelText(pf.progressBar, "RenameVeiws", "Rename views: " + viewUpdated + " of " + allViews?.Count + " views processed...");
                         }
                         catch
                         {
                             DrateNorProgressForm.AbortFlag = true;
-                            Utilities.SaveToLog(string.Format("View {0}/{1} did not update", trNAme, elName));
+                            Utilities.SaveToLog(string.Format("View {0}/{1} did not update", newName, elName));
                             pf.ChangeImage("RenameVeiws", ImageError);
                         }
                     }
