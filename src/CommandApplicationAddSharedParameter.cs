@@ -49,8 +49,8 @@ namespace DrateNor
 		private const string kSharedParamsDefComponentInstanceId = "QUAVOVEX Component Instance Id";
 		private const string kSharedParamsDefInstanceContract = "QUAVOVEX Instance Contract";
 		private const string kSharedParamsDefInstanceGWP = "QUAVOVEX Instance GWP";
-		private const string kSharedParamsDefComponentCustomLength = "QUAVOVEX Instance Custom Length";
-		private const string kSharedParamsDefComponentCustomArea = "QUAVOVEX Instance Custom Area";
+		private const string kSharedParamsDefInstanceCustomLength = "QUAVOVEX Instance Custom Length";
+		private const string kSharedParamsDefInstanceCustomArea = "QUAVOVEX Instance Custom Area";
 		private const string kSharedParamsDefInstanceCustomVolume = "QUAVOVEX Instance Custom Volume";
 		private const string _shared_parameters_filename = "DraveRioSharedParameters.txt";
 
@@ -88,7 +88,7 @@ namespace DrateNor
 			// The definition file is written next to the add-in under Resources. If that folder
 			// does not exist, the file writes below throw, and nothing in this method catches
 			// them.
-			shared_param_path = Path.GetDirectoryName(Utilities.AppPath) + "\\Resources\\DraveRioSharedParameters.txt";
+			shared_param_path = Path.GetDirectoryName(Utilities.AppPath) + "\\Resources\\" + _shared_parameters_filename;
 			// Revit must point at the bundled file before OpenSharedParameterFile is called,
 			// because that call reads whatever SharedParametersFilename names.
 			app.SharedParametersFilename = shared_param_path;
@@ -97,19 +97,19 @@ namespace DrateNor
 			try
 			{
 			Assembly assembly = System.Reflection.Assembly.GetExecutingAssembly();
-			string codeBase = System.Reflection.Assembly.GetExecutingAssembly().CodeBase;
+			string codeBase = assembly.CodeBase;
 			UriBuilder uri = new UriBuilder(codeBase);
 			string path = Path.GetDirectoryName(Uri.UnescapeDataString(uri.Path));
 			string fileName = string.Format("{0}\\{1}", path, "DrateNor.dll");
 			UriBuilder urib = new UriBuilder(fileName);
-			String strdllLocation = Uri.UnescapeDataString(urib.Path);   
+			string strdllLocation = Uri.UnescapeDataString(urib.Path);   
 			// The add-in DLL is loaded from a byte copy and its embedded resource is read from
 			// there. A missing resource gives a null stream, and the StreamReader then throws
 			// before any file is written.
 			var bytes = System.IO.File.ReadAllBytes(strdllLocation);
 			Assembly assemblyData = Assembly.Load(bytes);
-			String content;
-			using (var stream = assemblyData.GetManifestResourceStream("DrateNor.Resources.DraveRioSharedParameters.txt"))
+			string content;
+			using (var stream = assemblyData.GetManifestResourceStream("DrateNor.Resources." + _shared_parameters_filename))
 			using (var reader = new StreamReader(stream))
 				content = reader.ReadToEnd();
 
@@ -118,12 +118,9 @@ namespace DrateNor
 			// made there are lost on each run.
 			using (StreamWriter sw = File.CreateText(shared_param_path))
 			{
-				sw.Dispose();
-				sw.Close();
 			}
 
 			File.WriteAllText(shared_param_path, content);
-			string name = app.SharedParametersFilename;
 			// If the embedded file already holds the group, it is reused. Otherwise it is created
 			// in that file. A null result means the file could not be opened or the group could
 			// not be created.
@@ -137,9 +134,9 @@ namespace DrateNor
 			// information gets its own one-category set, so project-level values appear only on
 			// the project information element.
 			var categories = Utilities.GetBSCategorySet(doc, app);
-			var categorycadlink = doc.Application.Create.NewCategorySet();
+			var projectInfoCategories = doc.Application.Create.NewCategorySet();
 			var cat = doc.Settings.Categories.get_Item(BuiltInCategory.OST_ProjectInformation);
-			categorycadlink.Insert(cat);
+			projectInfoCategories.Insert(cat);
 
 			// All definitions are fetched or created before any binding is made. A failure here
 			// returns Failed with no binding inserted, but definitions created earlier in this run
@@ -257,10 +254,8 @@ namespace DrateNor
 				return Result.Failed;
 			}
 
-			// This variable holds the type-level GWP definition. It is bound under the type
-			// binding further down.
-			Definition Definition = GetOrCreateSharedParamsDefinition(sharedParameterDefinitionGroup, ParameterType.Text, kSharedParamsDefGWP, false);
-			if (Definition == null)
+			Definition gwpDefinition = GetOrCreateSharedParamsDefinition(sharedParameterDefinitionGroup, ParameterType.Text, kSharedParamsDefGWP, false);
+			if (gwpDefinition == null)
 			{
 				message = "Error in creating shared parameter \"QUAVOVEX GWP\".";
 				return Result.Failed;
@@ -352,8 +347,8 @@ namespace DrateNor
 				return Result.Failed;
 			}
 
-			Definition componentIntanceIdDefinition = GetOrCreateSharedParamsDefinition(sharedParameterDefinitionGroup, ParameterType.Text, kSharedParamsDefComponentInstanceId, false);
-			if (componentIntanceIdDefinition == null)
+			Definition componentInstanceIdDefinition = GetOrCreateSharedParamsDefinition(sharedParameterDefinitionGroup, ParameterType.Text, kSharedParamsDefComponentInstanceId, false);
+			if (componentInstanceIdDefinition == null)
 			{
 				message = "Error in creating shared parameter \"QUAVOVEX Component Instance Id\".";
 				return Result.Failed;
@@ -374,13 +369,13 @@ namespace DrateNor
 			// The three custom measurement parameters use unit-bearing types (Length, Area,
 			// Volume) instead of Text. They are bound only for "custom" or an exact name, never
 			// for "all".
-			Definition lengthInstanceDefinition = GetOrCreateSharedParamsDefinition(sharedParameterDefinitionGroup, ParameterType.Length, kSharedParamsDefComponentCustomLength, true);
+			Definition lengthInstanceDefinition = GetOrCreateSharedParamsDefinition(sharedParameterDefinitionGroup, ParameterType.Length, kSharedParamsDefInstanceCustomLength, true);
 			if (lengthInstanceDefinition == null)
 			{
 				message = "Error in creating shared parameter \"QUAVOVEX Instance Custom Length\".";
 				return Result.Failed;
 			}
-			Definition areaInstanceDefinition = GetOrCreateSharedParamsDefinition(sharedParameterDefinitionGroup, ParameterType.Area, kSharedParamsDefComponentCustomArea, true);
+			Definition areaInstanceDefinition = GetOrCreateSharedParamsDefinition(sharedParameterDefinitionGroup, ParameterType.Area, kSharedParamsDefInstanceCustomArea, true);
 			if (areaInstanceDefinition == null)
 			{
 				message = "Error in creating shared parameter \"QUAVOVEX Instance Custom Area\".";
@@ -400,7 +395,7 @@ namespace DrateNor
 				// the element category set, either as a type or an instance binding.
 				InstanceBinding newInstanceBinding = app.Create.NewInstanceBinding(categories);
 				TypeBinding newTypeBinding = app.Create.NewTypeBinding(categories);
-				InstanceBinding newInstanceBinding2 = app.Create.NewInstanceBinding(categorycadlink);
+				InstanceBinding projectInfoBinding = app.Create.NewInstanceBinding(projectInfoCategories);
 				// Selection summary. "min" binds Project Id, Override, Doc Link, Component Type
 				// Id, Classificationcode and Date at type level. At instance level it binds
 				// Classificationcode, Doc Link, Date and Component Instance Id. "manual" binds
@@ -414,11 +409,11 @@ namespace DrateNor
 				// existing binding's categories unchanged.
 				if (isAll || isMin || option == projectIdDefinition.Name)
 				{
-					doc.ParameterBindings.Insert(projectIdDefinition, newInstanceBinding2, BuiltInParameterGroup.PG_IDENTITY_DATA);
+					doc.ParameterBindings.Insert(projectIdDefinition, projectInfoBinding, BuiltInParameterGroup.PG_IDENTITY_DATA);
 				}
 				if (isAll || isMin || option == overrideDefinition.Name)
 				{
-					doc.ParameterBindings.Insert(overrideDefinition, newInstanceBinding2, BuiltInParameterGroup.PG_IDENTITY_DATA);
+					doc.ParameterBindings.Insert(overrideDefinition, projectInfoBinding, BuiltInParameterGroup.PG_IDENTITY_DATA);
 				}
 				if (isAll || option == docNameDefinition.Name)
 				{
@@ -456,9 +451,9 @@ namespace DrateNor
 				{
 					doc.ParameterBindings.Insert(tenderDefinition, newTypeBinding, BuiltInParameterGroup.PG_IDENTITY_DATA);
 				}
-				if (isAll || option == Definition.Name)
+				if (isAll || option == gwpDefinition.Name)
 				{
-					doc.ParameterBindings.Insert(Definition, newTypeBinding, BuiltInParameterGroup.PG_IDENTITY_DATA);
+					doc.ParameterBindings.Insert(gwpDefinition, newTypeBinding, BuiltInParameterGroup.PG_IDENTITY_DATA);
 				}
 
 				if (isAll || option == componentNameDefinition.Name)
@@ -533,9 +528,9 @@ namespace DrateNor
 				{
 					doc.ParameterBindings.Insert(structureInstanceDefinition, newInstanceBinding, BuiltInParameterGroup.PG_IDENTITY_DATA);
 				}
-				if (isAll || isMin || option == componentIntanceIdDefinition.Name)
+				if (isAll || isMin || option == componentInstanceIdDefinition.Name)
 				{
-					doc.ParameterBindings.Insert(componentIntanceIdDefinition, newInstanceBinding, BuiltInParameterGroup.PG_IDENTITY_DATA);
+					doc.ParameterBindings.Insert(componentInstanceIdDefinition, newInstanceBinding, BuiltInParameterGroup.PG_IDENTITY_DATA);
 				}
 				if (isAll || option == contractInstanceDefinition.Name)
 				{
@@ -579,13 +574,11 @@ namespace DrateNor
 							InternalDefinition internalDefinition = boundDef as InternalDefinition;
 							if (internalDefinition != null)
 							{
-								{
-									// Custom Length is excluded by exact name, so it keeps the
-									// same value across group instances. Definitions already set
-									// to vary are skipped to avoid a redundant change.
-									if (!internalDefinition.VariesAcrossGroups && boundDef.Name != kSharedParamsDefComponentCustomLength)
-										internalDefinition.SetAllowVaryBetweenGroups(doc, true);
-								}
+								// Custom Length is excluded by exact name, so it keeps the
+								// same value across group instances. Definitions already set
+								// to vary are skipped to avoid a redundant change.
+								if (!internalDefinition.VariesAcrossGroups && boundDef.Name != kSharedParamsDefInstanceCustomLength)
+									internalDefinition.SetAllowVaryBetweenGroups(doc, true);
 							}
 						}
 					}
