@@ -47,9 +47,9 @@ namespace DrateNor
         /// </summary>
         internal static void SetAllowedBSCategories(Document doc, Application app, out List<ElementFilter> categoryFilters)
         {
-            CategorySet CategorySet = GetBSCategorySet(doc, app);
+            CategorySet categorySet = GetBSCategorySet(doc, app);
             categoryFilters = new List<ElementFilter>();
-            foreach (Category cat in CategorySet)
+            foreach (Category cat in categorySet)
             {
                 categoryFilters.Add(new ElementCategoryFilter(cat.Id));
             }
@@ -57,7 +57,7 @@ namespace DrateNor
         internal static CategorySet GetBSCategorySet(Document doc, Application app)
         {
 
-            CategorySet CategorySet = app.Create.NewCategorySet();
+            CategorySet categorySet = app.Create.NewCategorySet();
             //Get all categories that don't have boolean parameters
             foreach (Category cat in doc.Settings.Categories)
             {
@@ -65,7 +65,7 @@ namespace DrateNor
                 //we don't want in the list
                 if (cat.AllowsBoundParameters == true && cat.CategoryType == CategoryType.Model && cat.Name != "Detail Items" && cat.Name != "Project Information" && cat.Name != "Wires" && cat.Name != "Sheets" && cat.Name != "Work Plane Grid" && cat.Name != "Materials" && cat.Name != "Entourage" && cat.Name != "Structural Rebar" && cat.Name != "RVT Links")
                 {
-                    CategorySet.Insert(cat);
+                    categorySet.Insert(cat);
                 }
             }
 
@@ -87,17 +87,17 @@ namespace DrateNor
                 //add them to the list.
                 
                 Category x = doc.Settings.Categories.get_Item(bis);
-                if (!CategorySet.Contains(x))
+                if (!categorySet.Contains(x))
                 {
                     // get_Item can return null when the document lacks the category. This check
                     // skips it instead of inserting null.
-                    if (x is Category)
+                    if (x != null)
                     {
-                        CategorySet.Insert(x);
+                        categorySet.Insert(x);
                     }
                 }
             }
-            return CategorySet;
+            return categorySet;
         }
 
         #region QUAVOVEX Parameters
@@ -323,30 +323,18 @@ namespace DrateNor
                 if (p.Definition.Name != "QUAVOVEX Override")
                     continue;
 
-                string NBSO_overwrite = m_revit_nbsoverwrite;
-                string NBSO_SyncSch = m_revit_nbssyncschedules;
-                string NBSO_SyncRooms = m_revit_nbssyncrooms;
-                string NBSO_SyncSchDate = m_revit_nbssyncschedulesdate;
-                string NBSO_SyncModelDate = m_revit_nbssyncmodeldate;
-                string NBSO_SyncAreas = m_revit_nbssyncareas;
-                string NBSO_SyncDesignOptions = m_revit_nbsdesignoptions;
-                string NBSO_3DView = m_revit_quavovex3dview;
-                string NBSO_Rename = m_revit_nbsrename;
-                string NBSO_RenameFinalName = m_revit_nbsrenamefinalname;
-                string NBSO_IFC = m_revit_nbsifc;
+                string nbso1 = "QUAVOVEXOverride=" + m_revit_nbsoverwrite;
+                string nbso2 = "QUAVOVEXSyncSch=" + m_revit_nbssyncschedules;
+                string nbso3 = "QUAVOVEXSyncRooms=" + m_revit_nbssyncrooms;
+                string nbso4 = "QUAVOVEXSyncSchDate=" + m_revit_nbssyncschedulesdate;
+                string nbso5 = "QUAVOVEXSyncModelDate=" + m_revit_nbssyncmodeldate;
+                string nbso6 = "QUAVOVEXSyncAreas=" + m_revit_nbssyncareas;
+                string nbso7 = "QUAVOVEXSyncDesignOptions=" + m_revit_nbsdesignoptions;
 
-                string nbso1 = "QUAVOVEXOverride=" + NBSO_overwrite;
-                string nbso2 = "QUAVOVEXSyncSch=" + NBSO_SyncSch;
-                string nbso3 = "QUAVOVEXSyncRooms=" + NBSO_SyncRooms;
-                string nbso4 = "QUAVOVEXSyncSchDate=" + NBSO_SyncSchDate;
-                string nbso5 = "QUAVOVEXSyncModelDate=" + NBSO_SyncModelDate;
-                string nbso6 = "QUAVOVEXSyncAreas=" + NBSO_SyncAreas;
-                string nbso7 = "QUAVOVEXSyncDesignOptions=" + NBSO_SyncDesignOptions;
-
-                string nbso9 = "QUAVOVEX3DView=" + NBSO_3DView;
-                string nbso10 = "QUAVOVEXRename=" + NBSO_Rename;
-                string nbso11 = "QUAVOVEXRenameFinalName=" + NBSO_RenameFinalName;
-                string nbso12 = "NBSIFC=" + NBSO_IFC;
+                string nbso9 = "QUAVOVEX3DView=" + m_revit_quavovex3dview;
+                string nbso10 = "QUAVOVEXRename=" + m_revit_nbsrename;
+                string nbso11 = "QUAVOVEXRenameFinalName=" + m_revit_nbsrenamefinalname;
+                string nbso12 = "NBSIFC=" + m_revit_nbsifc;
                 // This writes all 11 entries in a fixed order: Override, SyncSch, SyncRooms,
                 // SyncAreas, SyncDesignOptions, 3DView, SyncSchDate, SyncModelDate, Rename,
                 // RenameFinalName, IFC. An empty field still writes its key, such as "NBSIFC=".
@@ -382,7 +370,7 @@ namespace DrateNor
         internal static void SaveToLog(string text)
         {
             string userName = System.Environment.UserName;
-            string path = (Utilities.AppPath);
+            string path = Utilities.AppPath;
             // Each Windows user gets their own log file, in a Resources folder next to the
             // assembly.
             string resourcesPath = Path.GetDirectoryName(path) + @"\Resources\";
@@ -399,9 +387,6 @@ namespace DrateNor
                     // DateTime.Now.ToString() uses the current culture, so the timestamp format
                     // differs between machines.
                     sw.WriteLine(string.Format("[{0}] {1}", DateTime.Now.ToString(), text));
-
-                    sw.Dispose();
-                    sw.Close();
                 }
             }
             catch (Exception)
