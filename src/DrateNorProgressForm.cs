@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 using System.IO;
-using System.Runtime.CompilerServices;
 using Autodesk.Revit.UI;
 using Autodesk.Revit.DB;
 
@@ -91,13 +90,13 @@ namespace DrateNor
             InitializeComponent();
 
             // Get the Revit File name
-            string s = Path.GetFileNameWithoutExtension(uiApp.ActiveUIDocument.Document.PathName).ToString();
+            string s = Path.GetFileNameWithoutExtension(doc.PathName);
 
             // For a workshared model the central model's file name is used, not the name of the
             // local copy.
-            if (uiApp.ActiveUIDocument.Document.IsWorkshared)
+            if (doc.IsWorkshared)
             {
-                s = Path.GetFileNameWithoutExtension(ModelPathUtils.ConvertModelPathToUserVisiblePath(uiApp.ActiveUIDocument.Document.GetWorksharingCentralModelPath()));
+                s = Path.GetFileNameWithoutExtension(ModelPathUtils.ConvertModelPathToUserVisiblePath(doc.GetWorksharingCentralModelPath()));
             }
 
             this.Tag = s;
@@ -255,8 +254,7 @@ namespace DrateNor
 
         internal void SetButtonText(string button, string format)
         {
-            // The key "BtCancel" here addresses the Stop button.
-            if (button == "BtCancel")
+            if (button == "BtStop")
             {
                 this.BtStop.Text = format;
             }
@@ -270,8 +268,6 @@ namespace DrateNor
 
         internal void SetButtonState(string button, bool stat)
         {
-            // The key "BtStop" here addresses the same button that SetButtonText reaches through
-            // "BtCancel".
             if (button == "BtStop")
             {
                 this.BtStop.Enabled = stat;
@@ -283,7 +279,7 @@ namespace DrateNor
             Application.DoEvents();
         }
 
-        private void BtCancel_Click_1(object sender, EventArgs e)
+        private void BtStop_Click(object sender, EventArgs e)
         {
             // The Escape key also raises this click, because the Stop button is the form's
             // CancelButton. Choosing No leaves both the flag and the status text unchanged.
@@ -297,7 +293,7 @@ namespace DrateNor
                 AbortFlag = true;    
             }
         }
-        private void SyncNowProgressForm_Load(object sender, EventArgs e)
+        private void DrateNorProgressForm_Load(object sender, EventArgs e)
         {
 
         }
@@ -529,7 +525,7 @@ namespace DrateNor
             this.BtStop.TabIndex = 32;
             this.BtStop.Text = "&Stop";
             this.BtStop.UseVisualStyleBackColor = true;
-            this.BtStop.Click += new System.EventHandler(this.BtCancel_Click_1);
+            this.BtStop.Click += new System.EventHandler(this.BtStop_Click);
             // 
             // progressBar
             // 
@@ -659,7 +655,7 @@ namespace DrateNor
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
             this.Text = "QUAVOVEX Nordic - Working...";
             this.TopMost = true;
-            this.Load += new System.EventHandler(this.SyncNowProgressForm_Load);
+            this.Load += new System.EventHandler(this.DrateNorProgressForm_Load);
             ((System.ComponentModel.ISupportInitialize) (this.pBConvertInfo)).EndInit();
             ((System.ComponentModel.ISupportInitialize) (this.pBBindParameters)).EndInit();
             ((System.ComponentModel.ISupportInitialize) (this.pBRenameVeiws)).EndInit();
