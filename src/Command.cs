@@ -14,7 +14,7 @@ namespace DrateNor
   {
     #region Ribbon panels
 
-    private const string TabLabel = "BS to QUAVOVEX";
+    private const string PanelLabel = "BS to QUAVOVEX";
     public const string tabName = "QUAVOVEX Nordic";
     public const string ImagePrefix = "DrateNor.Resources.";
 
@@ -42,7 +42,7 @@ namespace DrateNor
       data.AvailabilityClassName = "DrateNor.DrateNorAccessibilityCheck";
       // Both buttons land on the same panel, so the button names passed to PushButtonData must
       // stay distinct.
-      PushButton currentButton = currentPanel.AddItem(data) as PushButton;
+      currentPanel.AddItem(data);
 
       // Button: Clean Model
       PushButtonData dataButtonClean = new PushButtonData("ButtonNameDrateNorClean", "Clean", commandsAssemblyLocation, $"DrateNor.{typeof(CommandApplicationDrateNorClean).Name}")
@@ -55,7 +55,7 @@ namespace DrateNor
       dataButtonClean.SetContextualHelp(new ContextualHelp(ContextualHelpType.Url, "https://support.example/article/164-migration-guide"));
       // Disable Button for Linked Documents
       dataButtonClean.AvailabilityClassName = "DrateNor.DrateNorAccessibilityCheck";
-      PushButton currentButtonClean = currentPanel.AddItem(dataButtonClean) as PushButton;
+      currentPanel.AddItem(dataButtonClean);
 
       return Result.Succeeded;
     }
@@ -100,8 +100,8 @@ namespace DrateNor
       }
 
       // Getting ribbon panels
-      RibbonPanel ribbonPanel = application.GetRibbonPanels(tabName).Find(x => x.Name == TabLabel)
-          ?? application.CreateRibbonPanel (tabName, TabLabel);
+      RibbonPanel ribbonPanel = application.GetRibbonPanels(tabName).Find(x => x.Name == PanelLabel)
+          ?? application.CreateRibbonPanel (tabName, PanelLabel);
 
       // Reusing a panel found by its label keeps a second load from adding a duplicate panel.
       return ribbonPanel;

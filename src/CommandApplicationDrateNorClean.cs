@@ -6,7 +6,6 @@ using System.Collections.Generic;
 // Using Revit Core Objects
 using Autodesk.Revit.Attributes;
 using Autodesk.Revit.DB;
-using Autodesk.Revit.UI.Selection;
 using Autodesk.Revit.UI;
 using System.Text.RegularExpressions;
 

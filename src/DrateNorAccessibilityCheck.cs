@@ -19,8 +19,8 @@ namespace DrateNor
       {
         if (applicationData?.ActiveUIDocument == null)
           return false;
-        var doc = applicationData?.ActiveUIDocument?.Document;
-        return doc.IsFamilyDocument ? false : true;
+        var doc = applicationData.ActiveUIDocument.Document;
+        return !doc.IsFamilyDocument;
       }
       catch
       {

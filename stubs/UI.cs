@@ -1,4 +1,4 @@
-// Stand-in for the Revit API (Autodesk.Revit.UI and Autodesk.Revit.UI.Selection): the application and its
+// Stand-in for the Revit API (Autodesk.Revit.UI): the application and its
 // active document as a command sees them, the add-in interfaces, and the ribbon that an add-in fills.
 using System;
 using System.Collections.Generic;
@@ -113,13 +113,5 @@ namespace Autodesk.Revit.UI
         public ContextualHelp(ContextualHelpType type, string helpPath)
         {
         }
-    }
-}
-
-namespace Autodesk.Revit.UI.Selection
-{
-    /// <summary>The add-in imports this namespace and calls none of it.</summary>
-    public interface ISelectionFilter
-    {
     }
 }
